@@ -87,7 +87,8 @@ public static class FeedItemActionResolver
         {
             case FeedItemType.AllianceApplication:
                 var data = feedItem.data as AllianceApplicationFeedItemData;
-                var requestingPlayer = WorldState.main.players[data.requestingPlayerID];
+                var requestingPlayer = WorldState.main.players.GetValueOrDefault(data.requestingPlayerID, null);
+                if (requestingPlayer == null) return null;
                 return new GoToWorldObjectAction
                     {
                         objectID = GameLogicLookupHelpers.GetHomeColony(requestingPlayer).worldObjectID
