@@ -32,6 +32,13 @@ static class World
         return ws.profile.player = AddPlayer(ws, 1, "Ann", 5);
     }
 
+    public static GameTabsViewController Tabs()
+    {
+        var tabs = Scene<GameTabsViewController>();
+        tabs.mapViewController = Scene<MapViewController>();
+        return tabs;
+    }
+
     public static T Scene<T>(string name = null) where T : Component => new GameObject(name ?? typeof(T).Name).AddComponent<T>();
 
     public static FeedItem Item(FeedItemType type, FeedItemData data, int time = 0) => new FeedItem { feedItemID = type.GetHashCode() + time, type = type, data = data, creationTime = time };

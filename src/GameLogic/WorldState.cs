@@ -32,6 +32,17 @@ namespace GameLogic
 			ModifiedFeedItem?.Invoke(feedItem);
 		}
 
+		/// <summary>Takes a loaded world's objects and profile, then raises FinishedLoadingWorldState.</summary>
+		public void Load(WorldState loaded)
+		{
+			profile = loaded.profile;
+			players = loaded.players;
+			colonies = loaded.colonies;
+			alliances = loaded.alliances;
+			gridPoints = loaded.gridPoints;
+			FinishedLoadingWorldState?.Invoke(this);
+		}
+
 		public void AddWorldObject(object worldObject)
 		{
 			if (worldObject is Player player)

@@ -11,6 +11,7 @@ public class WorldServer
     // *host*: the server the clients talk to, and the world it holds.
     public static WorldServer main = new WorldServer();
     public WorldState world = new WorldState();
+    public int sessionPlayerID = -1;
 
     internal static T Copy<T>(T original) =>
         original == null ? original : (T)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
@@ -29,5 +30,43 @@ public class WorldClient
             : server.world.gridPoints.GetValueOrDefault(objectID.id);
         found = WorldServer.Copy(found);
         Reply(() => callback(found != null, found));
+    }
+
+    /// <summary>The session user's world: copies of every object, the profile's player the user's.</summary>
+    public void GetWorld(Action<bool, string, WorldState> callback)
+    {
+        var copy = new WorldState();
+        foreach (var player in server.world.players.Values)
+            copy.players[player.playerID] = WorldServer.Copy(player);
+        foreach (var colony in server.world.colonies.Values)
+            copy.colonies[colony.colonyID] = WorldServer.Copy(colony);
+        foreach (var alliance in server.world.alliances.Values)
+            copy.alliances[alliance.allianceID] = WorldServer.Copy(alliance);
+        foreach (var gridPoint in server.world.gridPoints.Values)
+            copy.gridPoints[gridPoint.gridPointID] = WorldServer.Copy(gridPoint);
+        copy.profile.player = copy.players.GetValueOrDefault(server.sessionPlayerID);
+        var error = copy.profile.player == null ? "Not logged in" : null;
+        Reply(() => callback(error == null, error, copy));
+    }
+
+    public void ApproveJoinAllianceRequest(int allianceID, int playerID, Action<bool, string> callback)
+    {
+        var alliance = server.world.alliances.GetValueOrDefault(allianceID);
+        var player = server.world.players[playerID];
+        Join(alliance == null || alliance.leaderID != server.sessionPlayerID ? "Only the alliance leader can approve"
+            : player.allianceID != -1 ? player.name + " is already in an alliance" : null, player, allianceID, callback);
+    }
+
+    public void AcceptJoinAllianceInvite(int allianceID, Action<bool, string> callback)
+    {
+        var player = server.world.players[server.sessionPlayerID];
+        Join(player.allianceID != -1 ? "You are already in an alliance" : null, player, allianceID, callback);
+    }
+
+    static void Join(string error, Player player, int allianceID, Action<bool, string> callback)
+    {
+        if (error == null)
+            player.allianceID = allianceID;
+        Reply(() => callback(error == null, error));
     }
 }

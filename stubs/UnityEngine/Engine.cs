@@ -175,9 +175,9 @@ namespace UnityEngine
                         value = Array.CreateInstance(type.GetElementType(), 0);
                     else if (type == typeof(GameObject) || typeof(Transform).IsAssignableFrom(type))
                         value = type == typeof(GameObject) ? Child(component, f.Name) : Child(component, f.Name).transform;
-                    else if (typeof(Component).IsAssignableFrom(type) && type.Namespace.StartsWith("UnityEngine"))
+                    else if (typeof(Component).IsAssignableFrom(type) && type.Namespace?.StartsWith("UnityEngine") == true)
                         value = Child(component, f.Name).AddComponent(type);
-                    else if (type.IsClass && type.IsSerializable && !type.IsAbstract && type != typeof(string) && !typeof(Object).IsAssignableFrom(type))
+                    else if (type.IsClass && type.IsSerializable && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null && !typeof(Object).IsAssignableFrom(type))
                         value = Activator.CreateInstance(type);
                     f.SetValue(component, value);
                 }

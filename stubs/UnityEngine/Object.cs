@@ -113,6 +113,7 @@ namespace UnityEngine
         }
 
         public void Invoke(string methodName, float time) => Engine.invokes.Add((Time.time + time, this, methodName));
+        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.target == this && i.method == methodName);
     }
 
     public class Transform : Component
