@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using Prinovio;
+using Network;
 
 public class SeparatorsItemCellFactory : ListItemCellFactory
 {

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using GameLogic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -20,7 +19,7 @@ public class FeedRowTests : IDisposable
 
     public void Dispose() => World.Reset();
 
-    T Field<T>(string name) => (T)typeof(FeedListRow).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(row);
+    T Field<T>(string name) => World.Get<T>(row, name);
     string Text(string name) => Field<Text>(name).text;
     bool Active(string name) => (Field<object>(name) as GameObject ?? ((Component)Field<object>(name)).gameObject).activeSelf;
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using GameLogic;
 using UnityEngine;
 
@@ -37,6 +38,13 @@ static class World
         var tabs = Scene<GameTabsViewController>();
         tabs.mapViewController = Scene<MapViewController>();
         return tabs;
+    }
+
+    public static T Get<T>(object target, string field)
+    {
+        for (var t = target.GetType(); ; t = t.BaseType)
+            if (t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) is FieldInfo f)
+                return (T)f.GetValue(target);
     }
 
     public static T Scene<T>(string name = null) where T : Component => new GameObject(name ?? typeof(T).Name).AddComponent<T>();

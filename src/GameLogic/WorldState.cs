@@ -43,6 +43,20 @@ namespace GameLogic
 			FinishedLoadingWorldState?.Invoke(this);
 		}
 
+		public void AddOrUpdateFeedItem(FeedItem feedItem)
+		{
+			var isNew = !feedItems.ContainsKey(feedItem.feedItemID);
+			feedItems[feedItem.feedItemID] = feedItem;
+			(isNew ? AddedFeedItem : ModifiedFeedItem)?.Invoke(feedItem);
+		}
+
+		public void AddOrUpdateMessage(Message message)
+		{
+			var isNew = !messages.ContainsKey(message.messageID);
+			messages[message.messageID] = message;
+			(isNew ? AddedMessage : ModifiedMessage)?.Invoke(message);
+		}
+
 		public void AddWorldObject(object worldObject)
 		{
 			if (worldObject is Player player)

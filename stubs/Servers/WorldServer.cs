@@ -12,6 +12,8 @@ public class WorldServer
     public static WorldServer main = new WorldServer();
     public WorldState world = new WorldState();
     public int sessionPlayerID = -1;
+    public Dictionary<int, List<FeedItem>> feeds = new Dictionary<int, List<FeedItem>>();
+    public bool offline;
 
     internal static T Copy<T>(T original) =>
         original == null ? original : (T)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
@@ -68,5 +70,32 @@ public class WorldClient
         if (error == null)
             player.allianceID = allianceID;
         Reply(() => callback(error == null, error));
+    }
+
+    /// <summary>The session player's feed items and the chat's messages after the timestamp.</summary>
+    public void GetCommunications(int afterTimestamp, Action<List<FeedItem>, List<Message>> callback)
+    {
+        var feedItems = new List<FeedItem>();
+        foreach (var feedItem in server.feeds.GetValueOrDefault(server.sessionPlayerID, new List<FeedItem>()))
+            if (feedItem.creationTime > afterTimestamp)
+            {
+                var copy = WorldServer.Copy(feedItem);
+                copy.data = WorldServer.Copy(feedItem.data);
+                feedItems.Add(copy);
+            }
+        var messages = new List<Message>();
+        foreach (var message in server.world.messages.Values)
+            if (message.timestamp > afterTimestamp)
+                messages.Add(WorldServer.Copy(message));
+        Reply(() => callback(feedItems, messages));
+    }
+
+    /// <summary>Takes a chat message; fails while the server is offline.</summary>
+    public void TakeMessage(Message message, Action<bool> callback)
+    {
+        var taken = !server.offline;
+        if (taken)
+            server.world.messages[message.messageID] = WorldServer.Copy(message);
+        Reply(() => callback(taken));
     }
 }

@@ -24,6 +24,8 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
+            var replies = s_later;
+            s_later = new List<Action>();
             var behaviours = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Behaviour>()).ToList();
             foreach (var b in behaviours.Where(b => !b.started && b.enabled && b.gameObject.activeInHierarchy).ToList())
             {
@@ -42,8 +44,6 @@ namespace UnityEngine
                 invokes.Remove(due);
                 Call(due.target, due.method);
             }
-            var replies = s_later;
-            s_later = new List<Action>();
             replies.ForEach(reply => reply());
             Application.Render();
             pressed = null;
