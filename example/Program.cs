@@ -1,6 +1,6 @@
 public static class Program
 {
-    public static void Main()
-    {
-    }
+	public static void Main()
+	{
+	}
 }
