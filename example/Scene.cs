@@ -16,6 +16,7 @@ public class Scene
 	public readonly FeedListController feed;
 	public readonly ChatListController chat;
 	public readonly InputField chatInput;
+	public readonly AlphaLobbyController lobby;
 
 	public Scene()
 	{
@@ -36,6 +37,7 @@ public class Scene
 			Factory<PaddingCellFactory>(("m_paddingCellPrefab", Prefab<TableViewCell>(10))),
 			Separators());
 		chatInput = chat.GetComponentInChildren<InputField>();
+		lobby = Add<AlphaLobbyController>();
 	}
 
 	static T Add<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();

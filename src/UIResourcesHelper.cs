@@ -66,4 +66,9 @@ public static class UIResourcesHelper
 	{
 		return isNew ? s_newTextColor : s_readTextColor;
 	}
+
+	public static Sprite GetLoginIcon()
+	{
+		return Resources.Load<Sprite>("Icons/Login");
+	}
 }

@@ -10,6 +10,8 @@ static class World
 	{
 		Engine.Reset();
 		WorldServer.main = new WorldServer();
+		LobbyServer.main = new LobbyServer();
+		FaceBookHelper.deviceAccount = SocialService.instance.deviceAccount = null;
 		MissingObjectHelper.states.Clear();
 		foreach (var ws in new[] { WorldState.main, WorldServer.main.world })
 		{

@@ -98,4 +98,13 @@ public class WorldClient
 			server.world.messages[message.messageID] = WorldServer.Copy(message);
 		Reply(() => callback(taken));
 	}
+
+	/// <summary>Accepts a cookie the lobby issued and makes that user the session's.</summary>
+	public void Login(string worldCookie, Action<bool, string> callback)
+	{
+		var known = LobbyServer.main.cookies.TryGetValue(worldCookie, out var user);
+		if (known)
+			server.sessionPlayerID = user.playerID;
+		Reply(() => callback(known, known ? null : "Unknown cookie"));
+	}
 }

@@ -1,0 +1,7 @@
+namespace Network
+{
+	public class LobbyClientContainer : Singleton<LobbyClientContainer>
+	{
+		public LobbyClient client = new LobbyClient();
+	}
+}
