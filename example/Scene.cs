@@ -50,6 +50,10 @@ public class Scene
 		var cell = prefab.AddComponent<T>();
 		if (reuseIdentifier != null)
 			Engine.Set(cell, "m_reuseIdentifier", reuseIdentifier);
+		if (cell is FeedListRow)
+			foreach (var (child, parent) in new[] { ("m_secondaryIcon", "m_secondaryIconHolder"), ("m_buttonImg", "m_buttonHolder"),
+				("m_timeTxtNew", "m_newBg"), ("m_worldIconNew", "m_newBg"), ("m_timeTxtOld", "m_oldBg"), ("m_worldIconOld", "m_oldBg") })
+				prefab.transform.Find(child).SetParent(prefab.transform.Find(parent));
 		if (cell is MessageRowCell messageCell)
 			messageCell.hasSendIndicator = reuseIdentifier.StartsWith("Mine");
 		return cell;

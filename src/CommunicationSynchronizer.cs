@@ -35,30 +35,31 @@ public class CommunicationSynchronizer : SceneSingleton<CommunicationSynchronize
 }
 
 /// <summary>
-/// Remembers the last timestamp polled, so each poll brings only what is newer.
+/// Remembers the last feed and message timestamps polled, so each poll brings only what is newer.
 /// </summary>
 public class CommunicationCache
 {
-	int m_lastTimestamp = -1;
+	int m_lastFeedTimestamp = -1;
+	int m_lastMessageTimestamp = -1;
 
 	public void DeleteCache()
 	{
-		m_lastTimestamp = -1;
+		m_lastFeedTimestamp = m_lastMessageTimestamp = -1;
 	}
 
 	public void Poll(Action onDone)
 	{
-		WorldClientContainer.instance.client.GetCommunications(m_lastTimestamp, (feedItems, messages) =>
+		WorldClientContainer.instance.client.GetCommunications(m_lastFeedTimestamp, m_lastMessageTimestamp, (feedItems, messages) =>
 		{
 			foreach (var feedItem in feedItems)
 			{
 				WorldState.main.AddOrUpdateFeedItem(feedItem);
-				m_lastTimestamp = Math.Max(m_lastTimestamp, feedItem.creationTime);
+				m_lastFeedTimestamp = Math.Max(m_lastFeedTimestamp, feedItem.creationTime);
 			}
 			foreach (var message in messages)
 			{
 				WorldState.main.AddOrUpdateMessage(message);
-				m_lastTimestamp = Math.Max(m_lastTimestamp, message.timestamp);
+				m_lastMessageTimestamp = Math.Max(m_lastMessageTimestamp, message.timestamp);
 			}
 			onDone();
 		});

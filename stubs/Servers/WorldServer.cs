@@ -72,12 +72,12 @@ public class WorldClient
 		Reply(() => callback(error == null, error));
 	}
 
-	/// <summary>The session player's feed items and the chat's messages after the timestamp.</summary>
-	public void GetCommunications(int afterTimestamp, Action<List<FeedItem>, List<Message>> callback)
+	/// <summary>The session player's feed items and the chat's messages after the timestamps.</summary>
+	public void GetCommunications(int afterFeedTimestamp, int afterMessageTimestamp, Action<List<FeedItem>, List<Message>> callback)
 	{
 		var feedItems = new List<FeedItem>();
 		foreach (var feedItem in server.feeds.GetValueOrDefault(server.sessionPlayerID, new List<FeedItem>()))
-			if (feedItem.creationTime > afterTimestamp)
+			if (feedItem.creationTime > afterFeedTimestamp)
 			{
 				var copy = WorldServer.Copy(feedItem);
 				copy.data = WorldServer.Copy(feedItem.data);
@@ -85,7 +85,7 @@ public class WorldClient
 			}
 		var messages = new List<Message>();
 		foreach (var message in server.world.messages.Values)
-			if (message.timestamp > afterTimestamp)
+			if (message.timestamp > afterMessageTimestamp)
 				messages.Add(WorldServer.Copy(message));
 		Reply(() => callback(feedItems, messages));
 	}

@@ -124,6 +124,7 @@ namespace UnityEngine
 		public Transform parent { get => m_parent; set => SetParent(value); }
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
+		public Transform Find(string name) => children.FirstOrDefault(c => c.gameObject.name == name);
 
 		public void SetParent(Transform newParent)
 		{
