@@ -95,7 +95,8 @@ public static class FeedItemActionResolver
                     };
             case FeedItemType.AllianceInvitation:
                 var inviteData = feedItem.data as AllianceInvitationFeedItemData;
-                var invitingPlayer = WorldState.main.players[inviteData.invitingPlayerID];
+                var invitingPlayer = WorldState.main.players.GetValueOrDefault(inviteData.invitingPlayerID, null);
+                if (invitingPlayer == null) return null;
                 return new GoToWorldObjectAction
                     {
                         objectID = GameLogicLookupHelpers.GetHomeColony(invitingPlayer).worldObjectID
@@ -209,7 +210,7 @@ public static class FeedItemActionResolver
                 else
                 {
 
-                    return new GoToWorldObjectAction { objectID = GameLogicLookupHelpers.GetHomeColony(joinedPlayer).worldObjectID };
+                    return joinedPlayer != null ? new GoToWorldObjectAction { objectID = GameLogicLookupHelpers.GetHomeColony(joinedPlayer).worldObjectID } : null;
                 }
             case AllianceChangeReason.Kicked:
                 // A kick points to the alliance leader; null when the alliance has no leader.
@@ -218,7 +219,7 @@ public static class FeedItemActionResolver
                 return leader != null ? new GoToWorldObjectAction { objectID = GameLogicLookupHelpers.GetHomeColony(leader).worldObjectID } : null;
             case AllianceChangeReason.Left:
                 var leavingPlayer = WorldState.main.players.GetValueOrDefault(data.playerID, null);
-                return new GoToWorldObjectAction { objectID = GameLogicLookupHelpers.GetHomeColony(leavingPlayer).worldObjectID };
+                return leavingPlayer != null ? new GoToWorldObjectAction { objectID = GameLogicLookupHelpers.GetHomeColony(leavingPlayer).worldObjectID } : null;
             default:
                 return null;
         }

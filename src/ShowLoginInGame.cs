@@ -295,6 +295,8 @@ public static class ShowLoginInGame
         }
         else
         {
+            // No reload follows, so the handler waiting for it is removed.
+            GameLogic.WorldState.main.FinishedLoadingWorldState -= HandleUserChanged;
             NewConfirmationDialogBuilder.ShowError("Error", "Unable to change world: " + error, "OK");
         }
     }

@@ -101,6 +101,9 @@ public class ResolverTests : IDisposable
 		ws.alliances[5].leaderID = -1;
 		Assert.Null(Target(FeedItemType.PlayerJoinedAlliance, new PlayerJoinedAllianceFeedItemData { playerID = 1, allianceID = 5 }));
 		Assert.Null(Target(FeedItemType.PlayerJoinedAlliance, new PlayerJoinedAllianceFeedItemData { allianceChangeReason = AllianceChangeReason.Kicked, allianceID = 5 }));
+		Assert.Null(Target(FeedItemType.AllianceInvitation, new AllianceInvitationFeedItemData { invitingPlayerID = 3 }));
+		Assert.Null(Target(FeedItemType.PlayerJoinedAlliance, new PlayerJoinedAllianceFeedItemData { playerID = 3, allianceID = 5 }));
+		Assert.Null(Target(FeedItemType.PlayerJoinedAlliance, new PlayerJoinedAllianceFeedItemData { allianceChangeReason = AllianceChangeReason.Left, playerID = 3, allianceID = 5 }));
 	}
 
 	[Fact]
