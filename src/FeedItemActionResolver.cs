@@ -25,11 +25,11 @@ public static class FeedItemActionResolver
             case FeedItemType.AllianceApplication:
                 {
                     var requestingPlayerID = (feedItem.data as AllianceApplicationFeedItemData).requestingPlayerID;
-                    var player = WorldState.main.players.GetValueOrDefault(requestingPlayerID, null);
+                    var requestingPlayer = WorldState.main.players.GetValueOrDefault(requestingPlayerID, null);
                     // The requester is not loaded yet. Request it and, once retrieved, mark the
                     // item changed so the row is rebuilt and resolved again with the player
                     // present. This pass returns no action.
-                    if (player == null)
+                    if (requestingPlayer == null)
                     {
                         var objectID = new WorldObjectID(WorldObjectType.Player, requestingPlayerID);
                         var missingState = MissingObjectHelper.GetMissingWorldObjectState(objectID);
@@ -46,7 +46,6 @@ public static class FeedItemActionResolver
                     {
                         var currentPlayer = WorldState.main.profile.player;
                         var currentAlliance = GameLogicLookupHelpers.GetAlliance(currentPlayer);
-                        var requestingPlayer = player;
 
                         // Approval is offered only when the viewer leads an alliance and the
                         // requester is in none.
@@ -182,8 +181,7 @@ public static class FeedItemActionResolver
         }
         else if (gridPointID != -1)
         {
-            var tempGrid = gridPointID;
-            objID = new WorldObjectID(WorldObjectType.GridPoint, tempGrid);
+            objID = new WorldObjectID(WorldObjectType.GridPoint, gridPointID);
         }
         else
         {
