@@ -49,7 +49,7 @@ public class FeedListRow : TableViewCell
     {
 		var time = WorldClientContainer.instance.ConvertWorldTimestampToDate(data.creationTime);
         feedID = data.feedItemID;
-		m_timeTxtOld.text = GetDatStr(time);
+		m_timeTxtOld.text = GetDateString(time);
 		m_timeTxtNew.text = m_timeTxtOld.text;
         m_icon.sprite = UIResourcesHelper.GetFeedItemIcon(data);
 
@@ -141,7 +141,7 @@ public class FeedListRow : TableViewCell
     /// Today shows "14:05", the last seven days show the weekday ("Mon"), and older dates show
     /// "03/15". A time of exactly midnight today falls to the weekday branch.
     /// </summary>
-    string GetDatStr(DateTime time)
+    string GetDateString(DateTime time)
 	{
 		if (time > System.DateTime.Today) {
 			return time.ToString ("HH:mm");

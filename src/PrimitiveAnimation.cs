@@ -26,7 +26,7 @@ public class PrimitiveAnimation : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 
-	public float Prograss
+	public float Progress
 	{
         get
         {

@@ -77,9 +77,9 @@ public class ComponentsTests : IDisposable
 		var completedWhileVisible = (bool?)null;
 		animation.CompletedEvent.AddListener(() => completedWhileVisible = go.activeSelf);
 		Engine.Run(0.5f);
-		Assert.InRange(animation.Prograss, 0.4f, 0.6f);
+		Assert.InRange(animation.Progress, 0.4f, 0.6f);
 		animation.DoAnimation();
-		Assert.InRange(animation.Prograss, 0f, 0.01f);
+		Assert.InRange(animation.Progress, 0f, 0.01f);
 		Engine.Run(1.1f);
 		Assert.False(go.activeSelf);
 		Assert.False(completedWhileVisible);
